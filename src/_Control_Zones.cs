@@ -51,12 +51,12 @@ public class _Control_Zones : MonoBehaviour
     {
         int _next_id = _next_load;
         _next_load++;
+        if (_next_load == _zones_random.Count && _randomize_all_zones)
+            _add_random_zones(GetComponent<_road_generator>()._meters_to_change);
+
         if (_next_load == _zones_random.Count)
         {
-            if (_randomize_all_zones)
-                _add_random_zones(GetComponent<_road_generator>()._meters_to_change);
-            else
-                GetComponent<_road_generator>()._meters_to_change = 0;
+            GetComponent<_road_generator>()._meters_to_change = 0;
         }
         else
         {
@@ -73,7 +73,8 @@ public class _Control_Zones : MonoBehaviour
         if (_m == 0)
             _zones_random.Clear();
 
-        string _last = string.Empty;
+        // Appended zones start from the list's last name, so no name comes twice in a row.
+        string _last = _zones_random.Count > 0 ? _zones_random[_zones_random.Count - 1]._name_zone_to_load : string.Empty;
         for (int _r = 0; _r < 10; _r++)
         {
             string _name = _name_zone(_last);
@@ -82,6 +83,7 @@ public class _Control_Zones : MonoBehaviour
                 _m += Random.Range(25, 250);
 
             _load_zones _z = new _load_zones(_name, _m);
+            _z._zone_objects = _name_to_ID(_name);
             _zones_random.Add(_z);
 
             if (_m == 0)

@@ -108,9 +108,9 @@ public class _change_orientation : MonoBehaviour {
 		_canvas[0].SetActive(false);
 		_canvas[1].SetActive(true);
 		
-		for (int i = 0; i < _hud_objs_h.Length; i++) 
+		for (int i = 0; i < _hud_objs_v.Length; i++) 
 		{
-			_hud_objs_h[i].SetActive(false);
+			_hud_objs_v[i].SetActive(false);
 		}
 
 		Camera.main.orthographicSize = 21f;

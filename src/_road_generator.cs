@@ -276,12 +276,11 @@ public class _road_generator : MonoBehaviour {
 
 			if (_do) {
 
-				// The integer Range excludes the upper bound, so a chain has at most
-				// Maximum_Coins_in_chain - 1 coins. If both bounds are equal, the count is exactly
-				// the minimum.
-				int _coins = UnityEngine.Random.Range (Minimum_Coins_in_chain, Maximum_Coins_in_chain);
+				// The integer Range excludes its upper bound, hence the + 1, so a chain holds
+				// Minimum_Coins_in_chain to Maximum_Coins_in_chain coins.
+				int _coins = UnityEngine.Random.Range (Minimum_Coins_in_chain, Maximum_Coins_in_chain + 1);
 			
-				// One spare coin is kept for the same reason, since _reset_coins parents returned
+				// One spare coin is kept, since _reset_coins parents returned
 				// coins under _t_coins[0].
 				if (_t_coins.Count>_coins+1) {
 
@@ -1035,6 +1034,10 @@ public class _road_generator : MonoBehaviour {
 		_last_object_y = 0;
 		_g_zone = _z;
 		_n_zone = -1;
+		// A change still under way when the game was lost is dropped, as a completed one clears it.
+		_remove_NZO ();
+		_objects_waiting_reset = 0;
+		_limit_zone [0] = null;
 		_attempts_playgame = attempts;
 
 		for (int i = 0; i < _attempts.Length; i++) {
@@ -1058,6 +1061,7 @@ public class _road_generator : MonoBehaviour {
 
 		_Player.instance._change_positions (_game_zones [_z]._road_p);
 		_player_position = _Player.instance.gameObject.transform.position;
+		_Player.instance._start_pos ();
 		_reset_start_position ();
 		_game_zones [_z]._full_zone.SetActive (true);
 
