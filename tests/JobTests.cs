@@ -229,14 +229,15 @@ public class JobTests
 	public void Pause_stops_time_and_steering_until_resume()
 	{
 		Scene s = Play.Start().Run();
-		float y = s.road._scroll_zones[1].position.y;
+		Transform row = s.road._scroll_zones[5];
+		float y = row.position.y;
 		s.Do("click Pause");
 		s.Do("key LeftArrow");
 		s.Frames(20);
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains("pause on", s.Do("show"));
 		Assert.Equal(0, s.X());
-		Assert.Equal(y, s.road._scroll_zones[1].position.y);
+		Assert.Equal(y, row.position.y);
 		s.Do("click Resume");
 		s.Frames(20);
 		Assert.Equal(0, s.X());
@@ -245,7 +246,7 @@ public class JobTests
 		Assert.Equal(1, Time.timeScale);
 		Assert.Contains("pause off", s.Do("show"));
 		Assert.Equal(-4, s.X());
-		Assert.True(s.road._scroll_zones[1].position.y < y);
+		Assert.True(row.position.y < y);
 	}
 
 	[Fact]
