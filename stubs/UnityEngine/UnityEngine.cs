@@ -265,7 +265,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 
@@ -401,7 +400,7 @@ namespace UnityEngine
 	/// <summary>Stand-in only: the player loop, run by the host one frame at a time.</summary>
 	public static class Engine
 	{
-		public const float frameTime = 0.02f;
+		const float frameTime = 0.02f;
 		internal static double clock;
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
@@ -551,7 +550,7 @@ namespace UnityEngine
 
 		static bool Serializable(Type t)
 		{
-			return t.IsClass && t.IsSerializable && !t.IsArray && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t);
+			return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsArray && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t);
 		}
 	}
 }
