@@ -89,9 +89,9 @@ namespace UnityEngine
 			var g = new GameObject(name) { tag = tag, activeSelf = activeSelf };
 			map[this] = g;
 			map[transform] = g.transform;
+			g.transform.parent = parent;
 			g.transform.localPosition = transform.localPosition;
 			g.transform.localScale = transform.localScale;
-			g.transform.parent = parent;
 			foreach (Component c in components.Where(c => c != transform))
 			{
 				Component copy = c.Copy();
