@@ -23,7 +23,6 @@ public class Scene
 	public ScrollingBackground background;
 	public SpeedLabel label;
 	public Slider slider;
-	public GameObject obstacle, wall;
 	Dictionary<string, Action> clicks;
 	Dictionary<string, (Toggle, Action<Toggle>)> toggles;
 	Transform prefabs;
@@ -43,9 +42,9 @@ public class Scene
 		GameObject left = Piece("Scenery_Left", 6, 10), right = Piece("Scenery_Right", 6, 10);
 		GameObject coin = Piece("Coin", 1, 1, "Coin");
 		coin.AddComponent<AudioSource>();
-		obstacle = Piece("Obstacle", 2, 2, "Enemy");
+		GameObject obstacle = Piece("Obstacle", 2, 2, "Enemy");
 		obstacle.AddComponent<_obstacle_collider>()._particles = obstacle.AddComponent<ParticleSystem>();
-		wall = Piece("Wall", 12, 1, "Enemy_Wall");
+		GameObject wall = Piece("Wall", 12, 1, "Enemy_Wall");
 
 		_road_zone Zone(string name, int lanes, _random_type order, params GameObject[] enemies)
 		{
