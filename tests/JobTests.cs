@@ -84,23 +84,13 @@ public class JobTests
 	public void Arrow_keys_move_one_lane_a_press_within_the_road()
 	{
 		Scene s = Play.Start().Run();
-		s.Do("key LeftArrow");
-		s.Frames(20);
-		Assert.Equal(-4, s.X());
-		s.Do("key LeftArrow");
-		s.Frames(20);
-		Assert.Equal(-4, s.X());
+		Assert.Equal(-4, s.XAfter("key LeftArrow"));
+		Assert.Equal(-4, s.XAfter("key LeftArrow"));
 		s.Do("key RightArrow");
 		s.Frames(1);
-		s.Do("key RightArrow");
-		s.Frames(20);
-		Assert.Equal(0, s.X());
-		for (int i = 0; i < 2; i++)
-		{
-			s.Do("key RightArrow");
-			s.Frames(20);
-		}
-		Assert.Equal(4, s.X());
+		Assert.Equal(0, s.XAfter("key RightArrow"));
+		s.XAfter("key RightArrow");
+		Assert.Equal(4, s.XAfter("key RightArrow"));
 	}
 
 	[Fact]
@@ -108,18 +98,10 @@ public class JobTests
 	{
 		Scene s = Play.Start().Run();
 		s.Do("toggle touch on");
-		s.Do("key LeftArrow");
-		s.Frames(20);
-		Assert.Equal(0, s.X());
-		s.Do("tap 100 500");
-		s.Frames(20);
-		Assert.Equal(-4, s.X());
-		s.Do("tap 590 10");
-		s.Frames(20);
-		Assert.Equal(-4, s.X());
-		s.Do("tap 400 500");
-		s.Frames(20);
-		Assert.Equal(0, s.X());
+		Assert.Equal(0, s.XAfter("key LeftArrow"));
+		Assert.Equal(-4, s.XAfter("tap 100 500"));
+		Assert.Equal(-4, s.XAfter("tap 590 10"));
+		Assert.Equal(0, s.XAfter("tap 400 500"));
 	}
 
 	[Fact]
@@ -162,9 +144,7 @@ public class JobTests
 		// No lane change after the last attempt.
 		float x = s.X();
 		s.Do("key LeftArrow");
-		s.Do("key RightArrow");
-		s.Frames(20);
-		Assert.Equal(x, s.X());
+		Assert.Equal(x, s.XAfter("key RightArrow"));
 	}
 
 	/// <summary>A desert road, invincible and fast, played until a wall ends the game.</summary>
@@ -219,9 +199,7 @@ public class JobTests
 		s.Run();
 		s.Frames(40);
 		Assert.InRange(int.Parse(s.road._HUD_distance.text), 1, 2);
-		s.Do("key LeftArrow");
-		s.Frames(20);
-		Assert.Equal(-4, s.X());
+		Assert.Equal(-4, s.XAfter("key LeftArrow"));
 	}
 
 	[Fact]
@@ -237,9 +215,7 @@ public class JobTests
 		Assert.Contains("pause on", s.Do("show"));
 		Assert.Equal(0, s.X());
 		Assert.Equal(y, row.position.y);
-		s.Do("click Resume");
-		s.Frames(20);
-		Assert.Equal(0, s.X());
+		Assert.Equal(0, s.XAfter("click Resume"));
 		s.Do("key LeftArrow");
 		s.Frames(20);
 		Assert.Equal(1, Time.timeScale);

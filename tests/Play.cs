@@ -49,6 +49,14 @@ static class Play
 		return s.player.transform.position.x;
 	}
 
+	/// <summary>Gives a command, lets a lane move finish, and returns the player's x.</summary>
+	public static float XAfter(this Scene s, string command)
+	{
+		s.Do(command);
+		s.Frames(20);
+		return s.X();
+	}
+
 	/// <summary>The coins or obstacles laid on the road's rows.</summary>
 	public static List<GameObject> Laid(this Scene s, Func<_stg_dats, List<GameObject>> what)
 	{

@@ -94,9 +94,7 @@ public class RuleTests
 		s.Do("click Retry");
 		Assert.Equal(-4, s.X());
 		s.Run();
-		s.Do("key RightArrow");
-		s.Frames(20);
-		Assert.Equal(0, s.X());
+		Assert.Equal(0, s.XAfter("key RightArrow"));
 	}
 
 	[Fact]
