@@ -3,7 +3,7 @@
  * Awake the list is either sorted by load distance or filled with ten random zones. Each entry's
  * name is then turned into an index in _road_generator._game_zones. _next_zone returns the current
  * entry and sets the generator's _meters_to_change to the next entry's distance. When the list
- * runs out, it appends ten more random zones in random mode, or otherwise sets that distance to 0.
+ * runs out, it appends ten more random zones in random mode, or otherwise sets that distance to -1.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -56,7 +56,7 @@ public class _Control_Zones : MonoBehaviour
 
         if (_next_load == _zones_random.Count)
         {
-            GetComponent<_road_generator>()._meters_to_change = 0;
+            GetComponent<_road_generator>()._meters_to_change = -1;
         }
         else
         {
@@ -79,15 +79,12 @@ public class _Control_Zones : MonoBehaviour
         {
             string _name = _name_zone(_last);
             _last = _name;
-            if (_m != 0)
+            if (_zones_random.Count > 0)
                 _m += Random.Range(25, 250);
 
             _load_zones _z = new _load_zones(_name, _m);
             _z._zone_objects = _name_to_ID(_name);
             _zones_random.Add(_z);
-
-            if (_m == 0)
-                _m += Random.Range(25, 250);
         }
     }
 

@@ -75,7 +75,7 @@ public class _change_orientation : MonoBehaviour {
 		_canvas[0].SetActive(true);
 		_canvas[1].SetActive(false);
 		
-		for (int i = 0; i < _hud_objs_v.Length; i++) 
+		for (int i = 0; i < _hud_objs_h.Length; i++) 
 		{
 			_hud_objs_h[i].SetActive(false);
 		}

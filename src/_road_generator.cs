@@ -92,6 +92,7 @@ public class _road_generator : MonoBehaviour {
 
 	[HideInInspector]
 	public float _resetspeed = 0.2f;
+	private float _reset_obstacle_distance;
 	[HideInInspector]
 	public int _meters_to_change=-1;
 
@@ -157,6 +158,7 @@ public class _road_generator : MonoBehaviour {
 		_attempts_playgame = attempts;
 
 		_resetspeed = speed;
+		_reset_obstacle_distance = _obstacle_distance;
 
 		_enemy_zone = new _enemies_zone [_game_zones.Length];
 		_create_all_zones ();
@@ -1024,9 +1026,10 @@ public class _road_generator : MonoBehaviour {
 		_Player.instance._retryplayer ();
 		// Zone order restarts from the first entry on retry.
 		GetComponent <_Control_Zones> ()._next_load = 0;
-		int _z = GetComponent <_Control_Zones>()._next_zone();
+		int _z = GetComponent <_Control_Zones> () ._zones_random [GetComponent <_Control_Zones>()._next_zone()]._zone_objects;
 		_Player.instance.gameObject.transform.position = _player_position;
 		speed = _resetspeed;
+		_obstacle_distance = _reset_obstacle_distance;
 		_playgame = false;
 		stopgame = false;
 		// Stacking restarts from index 0, and _reset_start_position then runs every piece through

@@ -85,6 +85,16 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void A_single_listed_zone_plays_on_with_no_change()
+	{
+		Scene s = Play.Start(true, false, d => d.zones._zones_random = new List<_load_zones> { new _load_zones("Desert", 0) });
+		s.Run();
+		s.Frames(400);
+		Assert.True(s.road._game_zones[1]._full_zone.activeSelf);
+		Assert.Contains("distance 4 ", s.Do("show"));
+	}
+
+	[Fact]
 	public void Retry_puts_the_player_on_its_start_lane()
 	{
 		Scene s = Play.Start(true, false, d => d.player._start_player_on_lane = 0);
@@ -95,6 +105,18 @@ public class RuleTests
 		Assert.Equal(-4, s.X());
 		s.Run();
 		Assert.Equal(0, s.XAfter("key RightArrow"));
+	}
+
+	[Fact]
+	public void Retry_goes_back_to_the_first_zone_of_the_list()
+	{
+		Scene s = Play.Start(true, false, d => d.zones._zones_random = new List<_load_zones> { new _load_zones("City", 40), new _load_zones("Desert", 0) });
+		_road_zone desert = s.road._game_zones[1];
+		s.Run();
+		s.road._GameOver();
+		s.Do("click Retry");
+		Assert.True(desert._full_zone.activeSelf);
+		Assert.Equal(desert._road_p, s.player._positions_player);
 	}
 
 	[Fact]
