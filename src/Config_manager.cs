@@ -88,7 +88,7 @@ public class _load_zones
     /// Distance in meters at which the zone named by _name_zone_to_load is loaded.
     /// </summary>
     public int _meters_to_load;
-    [HideInInspector] public int _zone_objects;
+    [HideInInspector] public int _zone_id;
     public _load_zones (string _a, int _b)
     {
         _name_zone_to_load = _a;

@@ -28,7 +28,7 @@ public class _Control_Zones : MonoBehaviour
 
         for (int _z = 0; _z < _zones_random.Count; _z++)
         {
-            _zones_random[_z]._zone_objects = _name_to_ID(_zones_random[_z]._name_zone_to_load);
+            _zones_random[_z]._zone_id = _name_to_ID(_zones_random[_z]._name_zone_to_load);
         }
     }
 
@@ -83,7 +83,7 @@ public class _Control_Zones : MonoBehaviour
                 _m += Random.Range(25, 250);
 
             _load_zones _z = new _load_zones(_name, _m);
-            _z._zone_objects = _name_to_ID(_name);
+            _z._zone_id = _name_to_ID(_name);
             _zones_random.Add(_z);
         }
     }

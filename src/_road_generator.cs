@@ -165,7 +165,7 @@ public class _road_generator : MonoBehaviour {
 		_instantiate_enemies ();
 		_instantiate_coins ();
 
-		int _z = GetComponent <_Control_Zones> () ._zones_random [GetComponent <_Control_Zones>()._next_zone()]._zone_objects;
+		int _z = GetComponent <_Control_Zones> () ._zones_random [GetComponent <_Control_Zones>()._next_zone()]._zone_id;
 		_add_objects_to_scroll (_z);
 		_game_zones [_z]._full_zone.SetActive (true);
 		_g_zone = _z;
@@ -821,7 +821,7 @@ public class _road_generator : MonoBehaviour {
 		// Exact equality means a zone change fires only on the frame the counter equals
 		// _meters_to_change. A value of -1 never matches.
 		if (_meters_distance == _meters_to_change) {
-			int _z = GetComponent <_Control_Zones> () ._zones_random [GetComponent <_Control_Zones>()._next_zone()]._zone_objects;
+			int _z = GetComponent <_Control_Zones> () ._zones_random [GetComponent <_Control_Zones>()._next_zone()]._zone_id;
 			_change_zone (_z);
 
 		}
@@ -1026,7 +1026,7 @@ public class _road_generator : MonoBehaviour {
 		_Player.instance._retryplayer ();
 		// Zone order restarts from the first entry on retry.
 		GetComponent <_Control_Zones> ()._next_load = 0;
-		int _z = GetComponent <_Control_Zones> () ._zones_random [GetComponent <_Control_Zones>()._next_zone()]._zone_objects;
+		int _z = GetComponent <_Control_Zones> () ._zones_random [GetComponent <_Control_Zones>()._next_zone()]._zone_id;
 		_Player.instance.gameObject.transform.position = _player_position;
 		speed = _resetspeed;
 		_obstacle_distance = _reset_obstacle_distance;

@@ -259,8 +259,8 @@ public class JobTests
 		s.Run();
 		// Skip ahead to just before the next change and see the road take it.
 		s.road._meters_distance = s.road._meters_to_change - 1;
-		int next = list[1]._zone_objects;
-		s.Until(() => !s.road._game_zones[list[0]._zone_objects]._full_zone.activeSelf);
+		int next = list[1]._zone_id;
+		s.Until(() => !s.road._game_zones[list[0]._zone_id]._full_zone.activeSelf);
 		Assert.Equal(s.road._game_zones[next]._road_p, s.player._positions_player);
 	}
 

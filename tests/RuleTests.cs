@@ -80,7 +80,7 @@ public class RuleTests
 		Assert.Equal(20, list.Count);
 		Assert.InRange(list[10]._meters_to_load, list[9]._meters_to_load + 25, list[9]._meters_to_load + 249);
 		Assert.Equal(list[10]._meters_to_load, s.road._meters_to_change);
-		Assert.All(list.Skip(10), z => Assert.Equal(z._name_zone_to_load, s.road._game_zones[z._zone_objects]._name));
+		Assert.All(list.Skip(10), z => Assert.Equal(z._name_zone_to_load, s.road._game_zones[z._zone_id]._name));
 		Assert.All(list.Skip(1).Zip(list), p => Assert.NotEqual(p.First._name_zone_to_load, p.Second._name_zone_to_load));
 	}
 
