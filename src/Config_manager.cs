@@ -67,9 +67,9 @@ public class _enemies_zone
     /// passed in; the constructor then replaces it with the given array.
     /// </summary>
     public int [] _enemy_num = new int [0];
-    public _enemies_zone (int [] _b)
+    public _enemies_zone (int [] _num)
     {
-        _enemy_num = _b;
+        _enemy_num = _num;
     }
 }
 
@@ -89,10 +89,10 @@ public class _load_zones
     /// </summary>
     public int _meters_to_load;
     [HideInInspector] public int _zone_id;
-    public _load_zones (string _a, int _b)
+    public _load_zones (string _name, int _meters)
     {
-        _name_zone_to_load = _a;
-        _meters_to_load = _b;
+        _name_zone_to_load = _name;
+        _meters_to_load = _meters;
     }
 }
 
