@@ -257,8 +257,6 @@ public class _road_generator : MonoBehaviour {
 			float _up_boundary = _go.transform.position.y + _y_obj;
 			float _down_boundary = _go.transform.position.y - _y_obj;
 
-			float _YY = _go.transform.position.y + _go.GetComponent<Renderer>().bounds.size.y;
-
 			if (_last_coin == null) {
 				_do = true;
 			} else {
@@ -401,11 +399,7 @@ public class _road_generator : MonoBehaviour {
 
 			if (_reset_p) {
 
-				// This value is computed but never read. Placement comes from _y_position_bounds.
-				float _ter = Mathf.Abs (_scroll_zones [_last_object].GetComponent<Renderer>().bounds.size.y - _game_zones [_z]._objects [0].GetComponent<Renderer>().bounds.size.y) / 2;
-
-				float _y = 0;
-				_y = _y_position_bounds(_scroll_zones[_last_object].transform,_game_zones[_z]._objects[i].transform);
+				float _y = _y_position_bounds(_scroll_zones[_last_object].transform,_game_zones[_z]._objects[i].transform);
 
 				_game_zones [_z]._objects [i].transform.position = new Vector3 (_game_zones [_z]._objects [i].transform.position.x, _y, _game_zones [_z]._objects [i].transform.position.z);
 
@@ -593,7 +587,6 @@ public class _road_generator : MonoBehaviour {
 		Transform _father=null;
 
 		Vector2 _size;
-		_size = new Vector2();
 
 		if (_start) {
 			_size = new Vector2 (_game_zones [_z]._start_zone._lane [0].GetComponent<Renderer> ().bounds.size.x, _game_zones [_z]._start_zone._lane [0].GetComponent<Renderer> ().bounds.size.y);
@@ -799,11 +792,10 @@ public class _road_generator : MonoBehaviour {
 
 			}
 
-			float _r_obs_distance=0;
 			// The spacing step is also distance * percent / 1000. At 20 and 10 percent it is 0.2
 			// per meter. The 10 and 100 checks only stop a change once a bound is passed, so the
 			// spacing can land slightly beyond them.
-			_r_obs_distance = _obstacle_distance / 100;
+			float _r_obs_distance = _obstacle_distance / 100;
 			_r_obs_distance = (_r_obs_distance * increase_obstacles_percent) / 10;
 
 			// Spacing only changes after _start_create_enemy_on meters, which is the same point
