@@ -207,11 +207,7 @@ public class _Player : MonoBehaviour
                 // back to its current lane's x.
                 if (!_force)
                 {
-                    if (_player_lane >= _positions_player.Length - 1)
-                    {
-                        _player_lane = _player_lane;
-                    }
-                    else
+                    if (_player_lane < _positions_player.Length - 1)
                     {
                         _player_lane = _player_lane + 1;
                     }
@@ -219,11 +215,7 @@ public class _Player : MonoBehaviour
             }
             else if (_d == -1)
             {
-                if (_player_lane <= 0)
-                {
-                    _player_lane = _player_lane;
-                }
-                else
+                if (_player_lane > 0)
                 {
                     _player_lane = _player_lane - 1;
                 }
