@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: coins and obstacles, scores and ads, zones, retry.</summary>
+/// <summary>The rules the game rests on: coins and obstacles, scores and ads, zones, retry.</summary>
 public class RuleTests
 {
 	[Fact]

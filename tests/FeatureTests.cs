@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test for each job in JOBS.md, in its order.</summary>
-public class JobTests
+/// <summary>One test for each thing the game does.</summary>
+public class FeatureTests
 {
 	[Theory]
 	[InlineData(true, 21f, 35f)]
